@@ -150,8 +150,6 @@ namespace XecMe.Common.Data
 					Method method = propertyColumnMap[i].Value;
 					object value = reader.GetValue(propertyColumnMap[i].Key);
 
-					Type parameterType = method.Type;
-
 					if (value == null || string.IsNullOrEmpty(value.ToString()))
 					{
 						if (method.Type.IsValueType)
@@ -319,8 +317,6 @@ namespace XecMe.Common.Data
 				{
 					Method method = propertyColumnMap[i].Value;
 					object value = rowView[propertyColumnMap[i].Key];
-
-					Type parameterType = method.Type;
 
 					if (value == null || string.IsNullOrEmpty(value.ToString()))
 					{
