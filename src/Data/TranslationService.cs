@@ -114,8 +114,6 @@ namespace XecMe.Common.Data
 		/// <returns>Strongly typed list passed as a reference "list" of type: T</returns>
 		public static void PopulateObjectList<T>(ValueReader reader, Dictionary<string, string> columnPropertiesMap, List<T> list)
 		{
-			List<T> objectList = list;
-
 			// Rows are gathered here first so that the destination list grows only once, after the
 			// count is known.
 			LinkedList<T> internalList = new LinkedList<T>();
@@ -173,16 +171,16 @@ namespace XecMe.Common.Data
 
 			// Reserves room for the existing items plus every new row plus 10, so the appends
 			// below never trigger a resize.
-			objectList.Capacity = objectList.Count + internalList.Count + 10;
+			list.Capacity = list.Count + internalList.Count + 10;
 			foreach (var obj in internalList)
 			{
-				objectList.Add(obj);
+				list.Add(obj);
 			}
 			internalList.Clear();
 
 			// A full collection is forced whenever the list holds more than 1000 items, counting
 			// items that were already in it.
-			if (objectList.Count > 1000)
+			if (list.Count > 1000)
 			{
 				GC.Collect(2, GCCollectionMode.Forced);
 			}
@@ -285,8 +283,6 @@ namespace XecMe.Common.Data
 		/// <returns>Strongly typed list passed as a reference "list" of type: T</returns>
 		public static void PopulateObjectList<T>(DataView dataView, Dictionary<string, string> columnPropertiesMap, List<T> list)
 		{
-			List<T> objectList = list;
-
 			LinkedList<T> internalList = new LinkedList<T>();
 
 			KeyValuePair<string, Method>[] propertyColumnMap = new KeyValuePair<string, Method>[columnPropertiesMap.Count];
@@ -340,14 +336,14 @@ namespace XecMe.Common.Data
 			}
 
 			// Same sizing as the reader overload: existing count plus new rows plus 10.
-			objectList.Capacity = objectList.Count + internalList.Count + 10;
+			list.Capacity = list.Count + internalList.Count + 10;
 			foreach (var obj in internalList)
 			{
-				objectList.Add(obj);
+				list.Add(obj);
 			}
 			internalList.Clear();
 
-			if (objectList.Count > 1000)
+			if (list.Count > 1000)
 			{
 				GC.Collect(2, GCCollectionMode.Forced);
 			}
