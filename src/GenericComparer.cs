@@ -101,7 +101,7 @@ namespace XecMe.Common
 					{
 						// CompareTo throws ArgumentException when the two values are of types that
 						// cannot be compared, e.g. an int and a string.
-						return xItem.CompareTo((object)yItem);
+						return xItem.CompareTo(yItem);
 					}
 					else
 					{
